@@ -1,0 +1,42 @@
+using UnityEngine;
+using System;
+
+[System.Serializable]
+public class welcomeStart : MonoBehaviour {
+  /// <summary>
+  /// Static, so the list outlives this component; each Start call appends four more entries and
+  /// nothing here clears it.
+  /// </summary>
+  public static UnityScript.Lang.Array imageArray = new UnityScript.Lang.Array();
+
+  public static object saucerHelp;
+  public static object selectionHelp;
+  public static object startHelp;
+  public static object movementHelp;
+  public static bool bgmusic;
+
+  public void Start () {
+    Debug.Log("Enter start");
+
+    // Find returns null when no active object has that name, and the casts below would then throw.
+    saucerHelp = GameObject.Find("bitmap1");
+    selectionHelp = GameObject.Find("bitmap2");
+    startHelp = GameObject.Find("bitmap3");
+    movementHelp = GameObject.Find("bitmap4");
+		(saucerHelp as GameObject).guiTexture.enabled = false;
+		(selectionHelp as GameObject).guiTexture.enabled = false;
+    (startHelp as GameObject).guiTexture.enabled = false;
+    (movementHelp as GameObject).guiTexture.enabled = false;
+
+    Screen.lockCursor = false;
+    bgmusic = true;
+
+		// Push order sets the index: saucer 0, selection 1, start 2, movement 3.
+		imageArray.push(saucerHelp);
+		imageArray.push(selectionHelp);
+		imageArray.push(startHelp);
+		imageArray.push(movementHelp);
+
+    Debug.Log("Exit start");
+  }
+}
