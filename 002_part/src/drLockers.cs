@@ -142,7 +142,7 @@ public class drLockers : MonoBehaviour
 		if(result != null)
 		{
 			// Create the locker from the result and append it to the list of lockers.
-			drLocker locker = new drLocker((int)lockerId, (ArrayList)result, false);
+			drLocker locker = new drLocker((int)lockerId, (ArrayList)result);
 			lockers.Add(locker);
 			drClient.Log("Fetched contents of locker " + (int)lockerId);
 		}
