@@ -15,7 +15,7 @@ public static class Scenes
 		return g;
 	}
 
-	private static AudioClip Clip(string name) { return new AudioClip { name = name }; }
+	private static AudioClip Clip(string name) { return new AudioClip { name = name, length = 0.5f }; }
 
 	public static void Welcome()
 	{

@@ -4,8 +4,8 @@ using System;
 [System.Serializable]
 public class welcomeStart : MonoBehaviour {
   /// <summary>
-  /// Static, so the list outlives this component; each Start call appends four more entries and
-  /// nothing here clears it.
+  /// Static, so the list outlives this component; each Start call begins it anew with this
+  /// visit's four pages.
   /// </summary>
   public static UnityScript.Lang.Array imageArray = new UnityScript.Lang.Array();
 
@@ -32,6 +32,7 @@ public class welcomeStart : MonoBehaviour {
     bgmusic = true;
 
 		// Push order sets the index: saucer 0, selection 1, start 2, movement 3.
+		imageArray = new UnityScript.Lang.Array();
 		imageArray.push(saucerHelp);
 		imageArray.push(selectionHelp);
 		imageArray.push(startHelp);

@@ -133,8 +133,8 @@ public class drClient : MonoBehaviour
 		{
 			yield return StartCoroutine(Achievement.FetchGameAchievements());
 		}
-		// Reached even when the local user could not be fetched; that case returns early from the
-		// profile fetch without setting failedToInitialize.
+		// Reached even when the local user could not be fetched; that case sets failedToInitialize
+		// before it returns early from the profile fetch.
 		isReady = true;
 	}
 
@@ -165,6 +165,7 @@ public class drClient : MonoBehaviour
 			
 			if(User.localUser == null)
 			{
+				failedToInitialize = true;
 				yield break;
 			}
 			

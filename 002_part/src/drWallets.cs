@@ -36,6 +36,7 @@ public class drWallets : MonoBehaviour {
 		if(balance!=null) {
 
 			drClient.Log("Balance for Wallet "+walletId.ToString()+" is "+balance.ToString()+".");
+			if(GetWallet(walletId)==null) wallets.Add(new drWallet(walletId,(int)balance));
 
 			foreach(drWallet wallet in wallets) {
 				if(wallet.id==walletId) {

@@ -201,14 +201,18 @@ namespace UnityEngine
 		public Material material = new Material();
 	}
 
-	public class AudioClip : Object { }
+	public class AudioClip : Object { public float length = 1; }
 
+	/// <summary>A clip plays for its length unless it loops; a source without a clip plays until stopped.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public bool loop;
+		private bool playing;
+		private float startedAt;
+		public bool isPlaying { get { return playing && (loop || !clip || Time.time - startedAt < clip.length); } }
+		public void Play() { playing = true; startedAt = Time.time; }
+		public void Stop() { playing = false; }
 	}
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
