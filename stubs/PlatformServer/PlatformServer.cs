@@ -176,10 +176,9 @@ public sealed class PlatformServer : IDisposable
 					["item"] = new JsonObject { ["item"] = Find("items", "itemId", (int)s["itemId"]).DeepClone() }
 				}).ToArray());
 			case "locker/transfer":
-				int itemId = TakeFromLocker(Int(a, "lockerId"), Int(a, "slotId"), Int(a, "quantity"));
 				JsonNode to = Find("lockers", "lockerId", Int(a, "toLockerId"));
 				if (a["toUserId"] != null && (int)to["userId"] != Int(a, "toUserId")) throw new ApiError("Locker " + a["toLockerId"] + " is not that user's");
-				return AddToLocker((int)to["lockerId"], itemId, Int(a, "quantity"));
+				return AddToLocker((int)to["lockerId"], TakeFromLocker(Int(a, "lockerId"), Int(a, "slotId"), Int(a, "quantity")), Int(a, "quantity"));
 			case "storefront/list":
 				return new JsonArray(List("stores").Where(s => (int)s["storeId"] == Int(a, "storeId")).SelectMany(s => s["items"].AsArray())
 					.Select(id => (JsonNode)new JsonObject { ["item"] = Find("items", "itemId", (int)id).DeepClone() }).ToArray());
