@@ -52,11 +52,11 @@ public sealed class Host : IDisposable
 		switch (words[0])
 		{
 			case "wait":
-				for (int i = (int)Math.Round(float.Parse(rest) / Engine.frameLength); i > 0; i--) Engine.Step();
+				for (int i = (int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / Engine.frameLength); i > 0; i--) Engine.Step();
 				return;
 			case "mouse":
 				string[] delta = rest.Split(' ');
-				Engine.MoveMouse(float.Parse(delta[0]), float.Parse(delta[1]));
+				Engine.MoveMouse(float.Parse(delta[0], CultureInfo.InvariantCulture), float.Parse(delta[1], CultureInfo.InvariantCulture));
 				break;
 			case "click":
 				Engine.PressKey(KeyCode.Mouse0);
