@@ -180,7 +180,7 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1;
 	}
 
-	public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, BackQuote = 96, Mouse0 = 323 }
+	public enum KeyCode { None = 0, BackQuote = 96, Mouse0 = 323 }
 
 	/// <summary>What the host set for the coming frame.</summary>
 	public static class Input
@@ -274,9 +274,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public float distance { get; internal set; }
-		public Vector3 point { get; internal set; }
 		public Rigidbody rigidbody { get; internal set; }
-		public Transform transform { get; internal set; }
 	}
 
 	public static class Physics
@@ -312,7 +310,7 @@ namespace UnityEngine
 					if (c <= 0 || b * b - c < 0) continue;
 					float t = -b - (float)Math.Sqrt(b * b - c);
 					if (t < 0 || t > distance) continue;
-					hits.Add(new RaycastHit { distance = t, point = origin + d * t, transform = g.transform, rigidbody = g.rigidbody });
+					hits.Add(new RaycastHit { distance = t, rigidbody = g.rigidbody });
 				}
 			}
 			return hits.ToArray();

@@ -53,6 +53,7 @@ namespace UnityEngine
 	public static class GUILayout
 	{
 		public static Vector2 BeginScrollView(Vector2 scrollPosition) { return scrollPosition; }
+		/// <summary>Nothing is drawn, so nothing scrolls.</summary>
 		public static void EndScrollView() { }
 		public static string TextArea(string text, params GUILayoutOption[] options) { GUI.Record(text); return text; }
 		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(); }

@@ -239,7 +239,7 @@ namespace UnityEngine
 	public class GUITexture : Behaviour { }
 	public class Texture : Object { }
 	/// <summary>A blank placeholder image.</summary>
-	public class Texture2D : Texture { public int width = 1, height = 1; }
+	public class Texture2D : Texture { }
 	public class ScriptableObject : Object { }
 	public class GUISkin : ScriptableObject { }
 }

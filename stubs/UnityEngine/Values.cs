@@ -29,10 +29,7 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Vector2
-	{
-		public float x, y;
-	}
+	public struct Vector2 { }
 
 	/// <summary>A rotation, kept as Euler angles in degrees.</summary>
 	public struct Quaternion
