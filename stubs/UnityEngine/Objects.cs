@@ -203,14 +203,13 @@ namespace UnityEngine
 
 	public class AudioClip : Object { public float length = 1; }
 
-	/// <summary>A clip plays for its length unless it loops; a source without a clip plays until stopped.</summary>
+	/// <summary>A clip plays for its length; a source without a clip plays until stopped.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop;
 		private bool playing;
 		private float startedAt;
-		public bool isPlaying { get { return playing && (loop || !clip || Time.time - startedAt < clip.length); } }
+		public bool isPlaying { get { return playing && (!clip || Time.time - startedAt < clip.length); } }
 		public void Play() { playing = true; startedAt = Time.time; }
 		public void Stop() { playing = false; }
 	}
