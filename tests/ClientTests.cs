@@ -152,6 +152,11 @@ public class ClientTests
 			drClient.devMode = false;
 			Assert.DoesNotContain("window Console:", s.Run("key BackQuote", "show"));
 			drClient.devMode = true;
+			Engine.Reset();
+			Engine.sceneBuilder = name => new GameObject("drClient").AddComponent<drClient>().consoleToggleKey = KeyCode.None;
+			Engine.LoadScene("welcome");
+			Assert.Equal(KeyCode.None, drClient.consoleKey);
+			Assert.DoesNotContain("window Console:", s.Run("key BackQuote", "show"));
 		}
 	}
 

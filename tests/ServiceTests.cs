@@ -115,6 +115,9 @@ public class ServiceTests
 			Assert.Equal(new[] { "Shield x1", "Ray Gun x1" }, drClient.Locker.GetLocker(2).items.Select(i => i.item.name + " x" + i.quantity));
 			Assert.Equal(2, drClient.Locker.GetLocker(2).items[1].userId);
 			Assert.Equal("blue", drClient.Locker.GetLocker(2).items[1].item.other);
+			s.Await(drClient.Locker.AddItem(1, 1, 1));
+			s.Await(drClient.Locker.FetchLocker(1));
+			Assert.Equal(new[] { "Shield x2", "Ray Gun x1" }, drClient.Locker.GetLocker(1).items.Select(i => i.item.name + " x" + i.quantity));
 		}
 	}
 

@@ -84,6 +84,7 @@ public class drClient : MonoBehaviour
 		guiSkin = solvoBexGuiSkin;
 		devMode = developmentMode;
 		expiry = tokenExpiry;
+		consoleKey = consoleToggleKey;
 
 		Console = (drConsole)gameObject.AddComponent<drConsole>();
 		User = (drUsers)gameObject.AddComponent<drUsers>();

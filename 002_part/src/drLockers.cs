@@ -141,9 +141,10 @@ public class drLockers : MonoBehaviour
 		object result = drUtil.ProcessRequest(addItemRequest, "drLocker.List", typeof(ArrayList)) as ArrayList;
 		if(result != null)
 		{
-			// Create the locker from the result and append it to the list of lockers.
-			drLocker locker = new drLocker((int)lockerId, (ArrayList)result);
-			lockers.Add(locker);
+			// Replace the items of a listed locker, or create the locker and append it to the list.
+			drLocker locker = GetLocker((int)lockerId);
+			if(locker != null) locker.ReplaceItems((ArrayList)result);
+			else lockers.Add(new drLocker((int)lockerId, (ArrayList)result));
 			drClient.Log("Fetched contents of locker " + (int)lockerId);
 		}
 	}
