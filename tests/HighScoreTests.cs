@@ -9,12 +9,14 @@ public class HighScoreTests
 		return score > 4300 ? "ALMIGHTY" : score > 3800 ? "PUNY GOD" : score > 3000 ? "PUNY HUMAN" : "HIRE BRAINS";
 	}
 
-	/// <summary>Plays a round to its end, releases the mouse over the high score and gives the row expected.</summary>
-	private static string PlayAndPost(Session s)
+	/// <summary>Plays a round to its end (as if with that many aliens left, when given), releases the mouse over the high
+	/// score and gives the row expected.</summary>
+	private static string PlayAndPost(Session s, int? aliensLeft = null)
 	{
 		s.StartRound();
 		s.PlayToEnd();
 		s.Run("wait 0.1");
+		SaucerClick.aliens_left = aliensLeft ?? SaucerClick.aliens_left;
 		int left = SaucerClick.aliens_left;
 		float time = elapsedTime.elapsed_time;
 		int score = (int)(4400 - (left * 100 + time));
@@ -44,7 +46,7 @@ public class HighScoreTests
 			Assert.DoesNotContain("window Leaderboard:", s.Run("wait 0.02", "show"));
 
 			s.Run("up ViewPlayAgain", "wait 0.1");
-			string second = PlayAndPost(s);
+			string second = PlayAndPost(s, 20);
 			shown = s.Run("wait 0.02", "show");
 			Assert.Contains(first, shown);
 			Assert.Contains(second, shown);
@@ -59,7 +61,7 @@ public class HighScoreTests
 		{
 			s.StartRound();
 			s.Run("up ViewHighScore", "wait 1");
-			Assert.True(Session.Find("ViewLoading").renderer.enabled);
+			Assert.False(Session.Find("ViewLoading").renderer.enabled);
 			Assert.DoesNotContain("Posted new score.", s.Log);
 		}
 	}

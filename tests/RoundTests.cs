@@ -103,6 +103,27 @@ public class RoundTests
 			s.Jump(new[] { 4, 7, 6, 7 });
 			Assert.Null(Session.Find("marbles_center3"));
 			Assert.Equal(42, Session.Count(1));
+			s.ClickCell(3, 7);
+			s.ClickCell(5, 7);
+			Assert.Equal("wrong_move", Sound());
+			Assert.Equal(new[] { 1, 0, 0 }, new[] { GameInit.position_matrix[3, 7], GameInit.position_matrix[4, 7], GameInit.position_matrix[5, 7] });
+			Assert.Equal(42, Session.Count(1));
+		}
+	}
+
+	[Fact]
+	public void AChoiceMadeWhileTheBeamRunsIsKept()
+	{
+		using (Session s = new Session())
+		{
+			s.StartRound();
+			s.ClickCell(6, 8);
+			s.ClickCell(6, 6);
+			s.ClickCell(4, 6);
+			s.Run("wait 1");
+			Assert.Equal(Scenes.Cell(6, 6) + new Vector3(0, Scenes.MarbleHeight, 0), Session.Find("marbles_right4").transform.position);
+			Assert.Equal(Scenes.Cell(4, 6) + new Vector3(0, Scenes.MarbleHeight, 0), Session.Find("marbles_top8").transform.position);
+			Assert.Equal("marbles_top8", ((Rigidbody)GameInit.source_marble).name);
 		}
 	}
 

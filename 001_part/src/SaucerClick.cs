@@ -271,17 +271,12 @@ public class SaucerClick : MonoBehaviour
         {
             GameObject objsrc = GameObject.Find(((Rigidbody)source_marble).name);
             position_variable position_script_src = (position_variable)objsrc.GetComponent("position_variable");
-            // Writes 0 for the jumped-over cell, 1 for the destination and 0 for the source board,
-            // in the values Moves_exhausted reads.
-            GameInit.position_matrix.SetValue(0, (int)position_script_src.X, (int)position_script_src.Y);
 
             GameObject objdest = GameObject.Find(((Rigidbody)clickedBoard).name);
             position_variable position_script_dest = (position_variable)objdest.GetComponent("position_variable");
-            GameInit.position_matrix.SetValue(1, (int)position_script_dest.X, (int)position_script_dest.Y);
 
             GameObject objboard = GameObject.Find(((Rigidbody)GameInit.source_board).name);
             position_variable position_script_board = (position_variable)objboard.GetComponent("position_variable");
-            GameInit.position_matrix.SetValue(0, (int)position_script_board.X, (int)position_script_board.Y);
 
             // Looks above the jumped-over cell. If no marble is found there the cell was empty and
             // the move is refused.
@@ -290,6 +285,12 @@ public class SaucerClick : MonoBehaviour
                 destinationBoard = Physics.RaycastAll(((Rigidbody)source_marble).position, new Vector3(0, 1, 0), 1000, alien_layer);
                 if ((destinationBoard.Length > 0))
                 {
+                    // Writes 0 for the jumped-over cell, 1 for the destination and 0 for the source
+                    // board, in the values Moves_exhausted reads, once the jump goes ahead.
+                    GameInit.position_matrix.SetValue(0, (int)position_script_src.X, (int)position_script_src.Y);
+                    GameInit.position_matrix.SetValue(1, (int)position_script_dest.X, (int)position_script_dest.Y);
+                    GameInit.position_matrix.SetValue(0, (int)position_script_board.X, (int)position_script_board.Y);
+
                     // The nearest marble above the jumped-over cell is the one the red beam
                     // removes.
                     GameObject obj = GameObject.Find(destinationBoard[0].rigidbody.name);
@@ -315,8 +316,9 @@ public class SaucerClick : MonoBehaviour
     public IEnumerator InvokeBeam(object marble_to_delete, object sourcePosition, object destinationPosition, object clickedBoard)
     {
         // Kept so the carried marble can be put back at its own height after the beam lifts it by
-        // 10 units.
-        float sourceJumpPosition = ((Rigidbody)GameInit.source_marble).position.y;
+        // 10 units, and so a choice made while the beam runs does not take its place.
+        Rigidbody source_marble = (Rigidbody)GameInit.source_marble;
+        float sourceJumpPosition = source_marble.position.y;
         object vanisher = null;
         float t;
         GameObject marble = (GameObject)marble_to_delete;
@@ -338,7 +340,7 @@ public class SaucerClick : MonoBehaviour
 
         //! After the beam has arrived to the sourceMarble position
         //! Make the source_marble a child of the beam
-        ((Rigidbody)GameInit.source_marble).transform.parent = parent;
+        source_marble.transform.parent = parent;
 
         //! Lift the beam
         if (!audio.isPlaying)
@@ -378,10 +380,10 @@ public class SaucerClick : MonoBehaviour
         vanish.transform.position = Vector3.Lerp(vanish.transform.position, (Vector3)destinationPosition, (Time.time - 0) / t);
 
         //! Detach the source_marble from the beam and restore its height
-        ((Rigidbody)GameInit.source_marble).transform.parent = null;
-        Vector3 marble_pos = ((Rigidbody)GameInit.source_marble).position;
+        source_marble.transform.parent = null;
+        Vector3 marble_pos = source_marble.position;
         marble_pos.y = sourceJumpPosition;
-        ((Rigidbody)GameInit.source_marble).position = marble_pos;
+        source_marble.position = marble_pos;
 
         //! WaitforSeconds
         yield return new WaitForSeconds(0.2F);
@@ -414,9 +416,12 @@ public class SaucerClick : MonoBehaviour
         //! Make the sourceBoard and sourceMarble back to NULL for next iterations
         clickedBoard = null;
         // Both are set again by the next alien selection. Until then a destination click finds no
-        // source board.
-        GameInit.source_marble = null;
-        GameInit.source_board = null;
+        // source board. A selection made while the beam ran is kept.
+        if (GameInit.source_marble == (object)source_marble)
+        {
+            GameInit.source_marble = null;
+            GameInit.source_board = null;
+        }
 
         yield return null;
     }

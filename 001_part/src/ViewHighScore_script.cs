@@ -67,14 +67,16 @@ public class ViewHighScore_script : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The leaderboard is only fetched and posted when the round is over and the mouse is released.
+	/// The leaderboard is only fetched and posted when the round is over and the mouse is released,
+	/// and the score only once a round; a later click shows the window again.
 	/// </summary>
 	public void OnMouseUp()
 	{
-		GameObject.Find("ViewLoading").renderer.enabled = true;
 		if ( GameInit.release_mouse == true )
 		{
-			StartCoroutine_Auto(callDRCode());
+			GameObject.Find("ViewLoading").renderer.enabled = true;
+			if ( !isReady )
+				StartCoroutine_Auto(callDRCode());
 			show_leaderboard_window = true;
 		}
 	}
@@ -119,15 +121,14 @@ public class ViewHighScore_script : MonoBehaviour
 		vals[0] = ( 44 - SaucerClick.aliens_left ).ToString();
 		vals[1] = ( elapsedTime.elapsed_time.ToString() );
 		
-		// Scores of exactly 4300 or 3800, or from 2000 to 3000, match no band, so medal keeps its
-		// earlier value or stays null.
+		// Each band runs down to the next, so every score gets a medal.
 		if ( scorey > 4300 )
 			medal = RuntimeServices.Coerce("ALMIGHTY", typeof(string));
-		else if ( scorey > 3800 && scorey < 4300 )
+		else if ( scorey > 3800 )
 			medal = RuntimeServices.Coerce("PUNY GOD", typeof(string));
-		else if ( scorey > 3000 && scorey < 3800 )
+		else if ( scorey > 3000 )
 			medal = RuntimeServices.Coerce("PUNY HUMAN", typeof(string));
-		else if ( scorey < 2000 )
+		else
 			medal = RuntimeServices.Coerce("HIRE BRAINS", typeof(string));
 		
 		vals[2]= (string) RuntimeServices.Coerce(medal, typeof(string));
