@@ -132,6 +132,12 @@ public class ClientTests
 			s.Await(drClient.User.FetchAppFriends());
 			Assert.Single(drClient.User.localUser.appFriends);
 			Assert.Null(drClient.User.GetUser(9));
+			string api = drClient.apiUrl;
+			drClient.apiUrl = "http://127.0.0.1:1/";
+			string failed = s.Await(drClient.User.FetchAppFriends()) + s.Await(drClient.User.FetchAllFriends());
+			Assert.Contains("Error: drProfiles.FetchMyAppFriends(): ", failed);
+			Assert.DoesNotContain("NullReferenceException", failed);
+			drClient.apiUrl = api;
 		}
 	}
 

@@ -64,6 +64,7 @@ public class drUsers : MonoBehaviour
 	public IEnumerator FetchAppFriends() {
 		if (localUser == null) {
 			yield return StartCoroutine(FetchLocalUser());
+			if (localUser == null) yield break;
 		}
 		
 		//------ Compile the url and other base data needed for the request ------//
@@ -89,7 +90,8 @@ public class drUsers : MonoBehaviour
 		//------ Parse and store the user's app friends ------//
 		//
 		ArrayList processedFriends = drUtil.ProcessRequest(request, "drProfiles.FetchMyAppFriends", typeof(ArrayList)) as ArrayList;
-		// With an empty list, hasFetchedFriends stays false.
+		// With an empty list or a failed request, hasFetchedFriends stays false.
+		if (processedFriends == null) yield break;
 		if (processedFriends.Count == 0) {
 			drClient.Log("You have no app friends");
 			yield break;
@@ -131,6 +133,7 @@ public class drUsers : MonoBehaviour
 		//------ Parse and store the user's app friends ------//
 		//
 		ArrayList processedFriends = drUtil.ProcessRequest(request, "drProfiles.FetchMyAppFriends", typeof(ArrayList)) as ArrayList;
+		if (processedFriends == null) yield break;
 		if (processedFriends.Count == 0) {
 			drClient.Log("You have no friends");
 			yield break;
