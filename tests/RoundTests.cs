@@ -162,23 +162,23 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void MovesExhaustedCountsTheAliensWhenNoJumpIsLeft()
+	public void MovesLeftCountsTheAliensWhenNoJumpIsLeft()
 	{
 		using (Session s = new Session())
 		{
 			s.Run("button NEW GAME", "wait 0.1");
 			SaucerClick click = Session.Script<SaucerClick>("saucer");
-			Assert.True(click.Moves_exhausted());
+			Assert.True(click.Moves_left());
 			for (int r = 2; r <= 10; r++)
 				for (int c = 2; c <= 10; c++)
 					if (GameInit.position_matrix[r, c] == 1) GameInit.position_matrix[r, c] = 0;
 			GameInit.position_matrix[2, 5] = GameInit.position_matrix[6, 2] = GameInit.position_matrix[10, 7] = 1;
-			Assert.False(click.Moves_exhausted());
+			Assert.False(click.Moves_left());
 			Assert.Equal(3, SaucerClick.aliens_left);
 			GameInit.position_matrix[2, 6] = 1;
-			Assert.True(click.Moves_exhausted());
+			Assert.True(click.Moves_left());
 			GameInit.position_matrix[2, 7] = 9;
-			Assert.False(click.Moves_exhausted());
+			Assert.False(click.Moves_left());
 			Assert.Equal(4, SaucerClick.aliens_left);
 		}
 	}

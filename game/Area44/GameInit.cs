@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityScript.Lang;
 using Boo.Lang;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class GameInit : MonoBehaviour
@@ -14,9 +13,9 @@ public class GameInit : MonoBehaviour
     /// </summary>
     public static int[,] position_matrix = MultiDim.IntArray(13, 13);
 
-    public static object source_board;
+    public static Rigidbody source_board;
 
-    public static object source_marble;
+    public static Rigidbody source_marble;
 
     public static bool START_GAME;
 
@@ -27,9 +26,8 @@ public class GameInit : MonoBehaviour
     /// </summary>
     public virtual void Start()
     {
-        object obj = null;
-        source_marble = obj;
-        source_board = obj;
+        source_marble = null;
+        source_board = null;
         START_GAME = false;
         release_mouse = false;
         GameObject.Find("ViewLoading").renderer.enabled = false;
@@ -37,16 +35,16 @@ public class GameInit : MonoBehaviour
         GameObject.Find("ViewLoading").renderer.material.color = Color.yellow;
         GameObject.Find("ViewPlayAgain").renderer.material.color = Color.yellow;
         GameObject.Find("ViewMainMenu").renderer.material.color = Color.yellow;
-        GameObject gameObject = GameObject.Find("bg_music");
+        GameObject bgMusic = GameObject.Find("bg_music");
         if (!welcomeStart.bgmusic)
         {
-            gameObject.audio.Stop();
+            bgMusic.audio.Stop();
         }
         else
         {
-            gameObject.audio.Play();
+            bgMusic.audio.Play();
         }
-        position_matrix.SetValue(1, new[] { 0, 0 });
+        position_matrix[0, 0] = 1;
         // The fill must run before the board pieces are marked, or it would overwrite their 1s
         // with 9.
         populate_matrix();
@@ -58,49 +56,44 @@ public class GameInit : MonoBehaviour
     /// </summary>
     public virtual void populate_matrix()
     {
-        int num = default(int);
-        for (num = 0; num < 13; num++)
+        for (int row = 0; row < 13; row++)
         {
-            int num2 = default(int);
-            for (num2 = 0; num2 < 13; num2++)
+            for (int column = 0; column < 13; column++)
             {
-                position_matrix.SetValue(9, new[] { num, num2 });
+                position_matrix[row, column] = 9;
             }
         }
     }
 
     /// <summary>
     /// Marks one cell per named board piece. Each of the 45 objects, from "bottom1" to "top9", must
-    /// exist and carry a position_variable whose X and Y lie in 0..12. Otherwise Find or SetValue
+    /// exist and carry a position_variable whose X and Y lie in 0..12. Otherwise Find or the write
     /// throws.
     /// </summary>
     public virtual void populate_boardMatrix()
     {
-        position_matrix.SetValue(1, new[] { 2, 5 });
-        position_matrix.SetValue(1, new[] { 2, 6 });
-        position_matrix.SetValue(1, new[] { 2, 7 });
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
-        array.Push("bottom");
-        array.Push("center");
-        array.Push("left");
-        array.Push("right");
-        array.Push("top");
-        int num = 0;
-        int num2 = 0;
-        for (num = 0; num < 5; num++)
+        position_matrix[2, 5] = 1;
+        position_matrix[2, 6] = 1;
+        position_matrix[2, 7] = 1;
+        UnityScript.Lang.Array prefixes = new UnityScript.Lang.Array();
+        prefixes.Push("bottom");
+        prefixes.Push("center");
+        prefixes.Push("left");
+        prefixes.Push("right");
+        prefixes.Push("top");
+        for (int prefix = 0; prefix < 5; prefix++)
         {
-            for (num2 = 0; num2 < 9; num2++)
+            for (int index = 0; index < 9; index++)
             {
                 // Joins the prefix and the 1-based index into an object name, e.g. "left" and 2
                 // give "left2".
-                object obj = RuntimeServices.InvokeBinaryOperator("op_Addition", array[num], num2 + 1);
-                GameObject gameObject = GameObject.Find((string)RuntimeServices.Coerce(obj, typeof(string)));
-                object component = gameObject.GetComponent("position_variable");
-                position_matrix.SetValue(1, new[] { RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(component, "X")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(component, "Y")) });
+                GameObject piece = GameObject.Find((string)prefixes[prefix] + (index + 1));
+                position_variable position = (position_variable)piece.GetComponent("position_variable");
+                position_matrix[position.X, position.Y] = 1;
             }
         }
         // Runs after the loop so the centre ends as 0 even when a piece maps to (6, 6).
-        position_matrix.SetValue(0, new[] { 6, 6 });
+        position_matrix[6, 6] = 0;
     }
 
     /// <summary>
@@ -108,10 +101,9 @@ public class GameInit : MonoBehaviour
     /// </summary>
     public virtual void print_matrix()
     {
-        int num = default(int);
-        for (num = 0; num < 13; num++)
+        for (int row = 0; row < 13; row++)
         {
-            Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition((object)RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 0)), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 1))), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 2))), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 3))), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 4))), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 5))), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 6))), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 7))), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 8))), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 9))), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 10))), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 11))), ":"), RuntimeServices.UnboxInt32(position_matrix.GetValue(num, 12))));
+            Debug.Log(position_matrix[row, 0] + ":" + position_matrix[row, 1] + ":" + position_matrix[row, 2] + ":" + position_matrix[row, 3] + ":" + position_matrix[row, 4] + ":" + position_matrix[row, 5] + ":" + position_matrix[row, 6] + ":" + position_matrix[row, 7] + ":" + position_matrix[row, 8] + ":" + position_matrix[row, 9] + ":" + position_matrix[row, 10] + ":" + position_matrix[row, 11] + ":" + position_matrix[row, 12]);
         }
     }
 

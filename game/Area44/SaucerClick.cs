@@ -6,7 +6,7 @@ using System.Collections;
 public class SaucerClick : MonoBehaviour
 {
     /// <summary>
-    /// Written by Moves_exhausted each time it runs.
+    /// Written by Moves_left each time it runs.
     /// </summary>
     public static int aliens_left;
 
@@ -16,11 +16,11 @@ public class SaucerClick : MonoBehaviour
 
     public object myalien;
 
-    private object prev_alien;
+    private Transform prev_alien;
 
     private Color prev_alienColor;
 
-    private object clickedBoard;
+    private Rigidbody clickedBoard;
 
     private RaycastHit[] hits_backward;
 
@@ -51,10 +51,10 @@ public class SaucerClick : MonoBehaviour
             // one is chosen.
             if (GameInit.START_GAME == ACTIVE && prev_alien != null)
             {
-                ((Transform)prev_alien).animation.CrossFade("idle");
-                ((Transform)prev_alien).transform.Find("alien_body").renderer.material.SetColor("_Color", prev_alienColor);
+                prev_alien.animation.CrossFade("idle");
+                prev_alien.transform.Find("alien_body").renderer.material.SetColor("_Color", prev_alienColor);
             }
-            RaycastHit[] hits, alien_hits = null;
+            RaycastHit[] hits;
             if (Physics.Raycast(this.transform.position, new Vector3(0, -1, 0), out hit_below))
             {
                 //* Process when "NEW_GAME" is selected from HUD menu
@@ -62,7 +62,7 @@ public class SaucerClick : MonoBehaviour
                 {
                     hits = Physics.RaycastAll(this.transform.position, new Vector3(0, -1, 0), 100);
 
-                    if (hits.Length != 0 && !(hits.Length < 1))
+                    if (hits.Length != 0)
                     {
                         for (int i = 0; i < hits.Length; i++)
                         {
@@ -109,7 +109,7 @@ public class SaucerClick : MonoBehaviour
                                 if (hits[i].rigidbody.name.Contains("s"))
                                 {
                                     GameInit.source_marble = hits[i].rigidbody;
-                                    Transform marble_alien = ((Rigidbody)GameInit.source_marble).transform.Find("alien6");
+                                    Transform marble_alien = GameInit.source_marble.transform.Find("alien6");
                                     Transform body = marble_alien.transform.Find("alien_body");
                                     prev_alienColor = body.renderer.material.GetColor("_Color");
                                     body.renderer.material.SetColor("_Color", Color.white);
@@ -161,17 +161,17 @@ public class SaucerClick : MonoBehaviour
     }
 
     //* RaycastAll in 4 different directions starting from clicked board position
-    public void RayCastByBoard(object clickedBoard)
+    public void RayCastByBoard(Rigidbody clickedBoard)
     {
-        RaycastHit[] hits_forward = Physics.RaycastAll(((Rigidbody)clickedBoard).position, new Vector3(0, 0, 1), 1000, layerMask);
-        hits_backward = Physics.RaycastAll(((Rigidbody)clickedBoard).position, new Vector3(0, 0, -1), 1000, layerMask);
-        hits_leftside = Physics.RaycastAll(((Rigidbody)clickedBoard).position, new Vector3(-1, 0, 0), 1000, layerMask);
-        hits_rightside = Physics.RaycastAll(((Rigidbody)clickedBoard).position, new Vector3(1, 0, 0), 1000, layerMask);
+        RaycastHit[] hits_forward = Physics.RaycastAll(clickedBoard.position, new Vector3(0, 0, 1), 1000, layerMask);
+        hits_backward = Physics.RaycastAll(clickedBoard.position, new Vector3(0, 0, -1), 1000, layerMask);
+        hits_leftside = Physics.RaycastAll(clickedBoard.position, new Vector3(-1, 0, 0), 1000, layerMask);
+        hits_rightside = Physics.RaycastAll(clickedBoard.position, new Vector3(1, 0, 0), 1000, layerMask);
 
-        object forward_board = null;
-        object rightside_board = null;
-        object backward_board = null;
-        object leftside_board = null;
+        Rigidbody forward_board = null;
+        Rigidbody rightside_board = null;
+        Rigidbody backward_board = null;
+        Rigidbody leftside_board = null;
 
         //! Processing RayCast result from Forward
         if (hits_forward.Length >= 1)
@@ -205,12 +205,12 @@ public class SaucerClick : MonoBehaviour
         // The start object is also processed as a destination click on the click that starts the
         // game, so it must not trigger the wrong-move sound.
         if (forward_board == null && rightside_board == null && backward_board == null && leftside_board == null && 
-		    ((Rigidbody)clickedBoard).name != "alien_start")
+		    clickedBoard.name != "alien_start")
         {
             playWrongMoveAudio();
             if (GameInit.source_marble != null)
             {
-                myalien = ((Rigidbody)GameInit.source_marble).transform.Find("alien6");
+                myalien = GameInit.source_marble.transform.Find("alien6");
                 ((Transform)myalien).animation.Play("wrong_move", PlayMode.StopAll);
             }
         }
@@ -218,11 +218,10 @@ public class SaucerClick : MonoBehaviour
 
     //* Bubble sort of the raycast hits (in a straight line)
     //! Sorted by increasing distance from the clicked board
-    public void sortList(object inputRayList)
+    public void sortList(RaycastHit[] rayList)
     {
         // Sorts in place, so the caller's array comes back ordered by increasing distance.
         // RaycastAll returns hits in no set order.
-        RaycastHit[] rayList = (RaycastHit[])inputRayList;
         for (int j = 1; (j <= rayList.Length); j++)
         {
             for (int i = 0; (i < (rayList.Length - 1)); i++)
@@ -237,24 +236,23 @@ public class SaucerClick : MonoBehaviour
         }
     }
 
-    public object searchMatch(object inputRayList)
+    public Rigidbody searchMatch(RaycastHit[] rayList)
     {
-        RaycastHit[] rayList = (RaycastHit[])inputRayList;
-        RaycastHit[] destinationBoard = null;
-        object source_marble = null;
+        RaycastHit[] marblesAbove = null;
+        Rigidbody jumpedBoard = null;
         for (int i = 0; (i < rayList.Length); i++)
         {
             if (GameInit.source_board != null)
             {
-                if ((rayList[i].rigidbody.name == ((Rigidbody)GameInit.source_board).name))
+                if ((rayList[i].rigidbody.name == GameInit.source_board.name))
                 {
                     //! CRUCIAL: To make the moves only between alternate marbles not immediatly next available board
                     if ((i == 1))
-                        source_marble = rayList[(i - 1)].rigidbody;
+                        jumpedBoard = rayList[(i - 1)].rigidbody;
                     else
                     {
                         playWrongMoveAudio();
-                        myalien = ((Rigidbody)GameInit.source_marble).transform.Find("alien6");
+                        myalien = GameInit.source_marble.transform.Find("alien6");
                         ((Transform)myalien).animation.Play("wrong_move", PlayMode.StopAll);
                     }
                 }
@@ -264,83 +262,77 @@ public class SaucerClick : MonoBehaviour
         }
 
         RaycastHit alien_hit = new RaycastHit();
-        LayerMask alien_layer = new LayerMask();
         // Only objects on the marble layer count as the alien to remove.
-        alien_layer = 1 << LayerMask.NameToLayer("marble");
-        if (source_marble != null)
+        LayerMask alien_layer = 1 << LayerMask.NameToLayer("marble");
+        if (jumpedBoard != null)
         {
-            GameObject objsrc = GameObject.Find(((Rigidbody)source_marble).name);
-            position_variable position_script_src = (position_variable)objsrc.GetComponent("position_variable");
+            GameObject objjumped = GameObject.Find(jumpedBoard.name);
+            position_variable position_script_jumped = (position_variable)objjumped.GetComponent("position_variable");
 
-            GameObject objdest = GameObject.Find(((Rigidbody)clickedBoard).name);
+            GameObject objdest = GameObject.Find(clickedBoard.name);
             position_variable position_script_dest = (position_variable)objdest.GetComponent("position_variable");
 
-            GameObject objboard = GameObject.Find(((Rigidbody)GameInit.source_board).name);
+            GameObject objboard = GameObject.Find(GameInit.source_board.name);
             position_variable position_script_board = (position_variable)objboard.GetComponent("position_variable");
 
             // Looks above the jumped-over cell. If no marble is found there the cell was empty and
             // the move is refused.
-            if (Physics.Raycast(((Rigidbody)source_marble).position, new Vector3(0, 1, 0), out alien_hit))
+            if (Physics.Raycast(jumpedBoard.position, new Vector3(0, 1, 0), out alien_hit))
             {
-                destinationBoard = Physics.RaycastAll(((Rigidbody)source_marble).position, new Vector3(0, 1, 0), 1000, alien_layer);
-                if ((destinationBoard.Length > 0))
+                marblesAbove = Physics.RaycastAll(jumpedBoard.position, new Vector3(0, 1, 0), 1000, alien_layer);
+                if ((marblesAbove.Length > 0))
                 {
                     // Writes 0 for the jumped-over cell, 1 for the destination and 0 for the source
-                    // board, in the values Moves_exhausted reads, once the jump goes ahead.
-                    GameInit.position_matrix.SetValue(0, (int)position_script_src.X, (int)position_script_src.Y);
-                    GameInit.position_matrix.SetValue(1, (int)position_script_dest.X, (int)position_script_dest.Y);
-                    GameInit.position_matrix.SetValue(0, (int)position_script_board.X, (int)position_script_board.Y);
+                    // board, in the values Moves_left reads, once the jump goes ahead.
+                    GameInit.position_matrix[position_script_jumped.X, position_script_jumped.Y] = 0;
+                    GameInit.position_matrix[position_script_dest.X, position_script_dest.Y] = 1;
+                    GameInit.position_matrix[position_script_board.X, position_script_board.Y] = 0;
 
                     // The nearest marble above the jumped-over cell is the one the red beam
                     // removes.
-                    GameObject obj = GameObject.Find(destinationBoard[0].rigidbody.name);
-                    object s_pos = ((Rigidbody)GameInit.source_marble).position;
-                    object d_pos = ((Rigidbody)clickedBoard).position;
-                    StartCoroutine(InvokeBeam(obj, s_pos, d_pos, clickedBoard));
+                    GameObject marbleToRemove = GameObject.Find(marblesAbove[0].rigidbody.name);
+                    StartCoroutine(InvokeBeam(marbleToRemove, GameInit.source_marble.position, clickedBoard.position, clickedBoard));
                     // The matrix was already updated above, so this checks the board after the
                     // move. The timer flag is cleared only when no jump is left.
-                    if (!Moves_exhausted()) 
+                    if (!Moves_left()) 
                         elapsedTime.timer_flag = false;
                 }
             }
             else {
                 playWrongMoveAudio();
-                myalien = ((Rigidbody)GameInit.source_marble).transform.Find("alien6");
+                myalien = GameInit.source_marble.transform.Find("alien6");
                 ((Transform)myalien).animation.Play("wrong_move", PlayMode.StopAll);
             }
         }
 
-        return source_marble;
+        return jumpedBoard;
     }
 
-    public IEnumerator InvokeBeam(object marble_to_delete, object sourcePosition, object destinationPosition, object clickedBoard)
+    public IEnumerator InvokeBeam(GameObject marble_to_delete, Vector3 sourcePosition, Vector3 destinationPosition, Rigidbody clickedBoard)
     {
         // Kept so the carried marble can be put back at its own height after the beam lifts it by
         // 10 units, and so a choice made while the beam runs does not take its place.
-        Rigidbody source_marble = (Rigidbody)GameInit.source_marble;
+        Rigidbody source_marble = GameInit.source_marble;
         float sourceJumpPosition = source_marble.position.y;
-        object vanisher = null;
         float t;
-        GameObject marble = (GameObject)marble_to_delete;
 
         //! Find the blue beam
-        GameObject vanish = GameObject.Find("blueBeam");
+        GameObject blueBeam = GameObject.Find("blueBeam");
 
         //! Remember its default position
-        Transform parent = vanish.transform;
         // Kept so the beam can return to its resting place at the end of the move.
-        vanisher = vanish.transform.position;
+        Vector3 blueBeamRest = blueBeam.transform.position;
 
 
         //! Lerp it towards the source position
         t = 4;
         // Lerp clamps its factor at 1, so once Time.time reaches t the beam lands exactly on the
         // target. At Time.time 2 with t 4 it would move only halfway.
-        vanish.transform.position = Vector3.Lerp(vanish.transform.position, (Vector3)sourcePosition, (Time.time - 0) / t);
+        blueBeam.transform.position = Vector3.Lerp(blueBeam.transform.position, sourcePosition, (Time.time - 0) / t);
 
         //! After the beam has arrived to the sourceMarble position
         //! Make the source_marble a child of the beam
-        source_marble.transform.parent = parent;
+        source_marble.transform.parent = blueBeam.transform;
 
         //! Lift the beam
         if (!audio.isPlaying)
@@ -353,31 +345,31 @@ public class SaucerClick : MonoBehaviour
             audio.clip = blueBeamClip;
             audio.Play();
         }
-        Vector3 pos = vanish.transform.position;
+        Vector3 pos = blueBeam.transform.position;
         pos.y += 10;
-        vanish.transform.position = pos;
-        vanish.transform.position = Vector3.Lerp(vanish.transform.position, pos, (Time.time - 0) / 20);
+        blueBeam.transform.position = pos;
+        blueBeam.transform.position = Vector3.Lerp(blueBeam.transform.position, pos, (Time.time - 0) / 20);
 
         //! WaitforSeconds
         yield return new WaitForSeconds(0.2F);
 
         //! Lerp Beam towards destinationPosition
-        Vector3 pos_1 = vanish.transform.position;
-        pos_1.x = ((Vector3)destinationPosition).x;
-        pos_1.z = ((Vector3)destinationPosition).z;
-        vanish.transform.position = Vector3.Lerp(vanish.transform.position, pos_1, (Time.time - 0) / 20);
+        Vector3 pos_1 = blueBeam.transform.position;
+        pos_1.x = destinationPosition.x;
+        pos_1.z = destinationPosition.z;
+        blueBeam.transform.position = Vector3.Lerp(blueBeam.transform.position, pos_1, (Time.time - 0) / 20);
 
         //! WaitforSeconds
         yield return new WaitForSeconds(0.2F);
 
         //! Final position of the beam
-        Vector3 pos_2 = vanish.transform.position;
+        Vector3 pos_2 = blueBeam.transform.position;
         // Replaces the whole vector, so the beam also drops to the destination height.
-        pos_2 = (Vector3)destinationPosition;
-        vanish.transform.position = Vector3.Lerp(vanish.transform.position, pos_2, (Time.time - 0) / 20);
+        pos_2 = destinationPosition;
+        blueBeam.transform.position = Vector3.Lerp(blueBeam.transform.position, pos_2, (Time.time - 0) / 20);
 
         //! Lerp beam towards final destination position
-        vanish.transform.position = Vector3.Lerp(vanish.transform.position, (Vector3)destinationPosition, (Time.time - 0) / t);
+        blueBeam.transform.position = Vector3.Lerp(blueBeam.transform.position, destinationPosition, (Time.time - 0) / t);
 
         //! Detach the source_marble from the beam and restore its height
         source_marble.transform.parent = null;
@@ -389,35 +381,35 @@ public class SaucerClick : MonoBehaviour
         yield return new WaitForSeconds(0.2F);
 
         //! Restore back the position of the beam
-        vanish.transform.position = (Vector3)vanisher;
+        blueBeam.transform.position = blueBeamRest;
 
         //! Move the red beam to the marble_to_delete, spawn the vanish effect there
         //! and destroy the marble_to_delete
-        GameObject newvanish = GameObject.Find("redBeam");
+        GameObject redBeam = GameObject.Find("redBeam");
         // Kept so the red beam can return to its resting place after the removal.
-        object vanisher1 = newvanish.transform.position;
+        Vector3 redBeamRest = redBeam.transform.position;
         //! Lerp it towards the marble_to_delete position
         t = 4;
-        newvanish.transform.position = Vector3.Lerp(newvanish.transform.position, marble.transform.position, (Time.time - 0) / t);
+        redBeam.transform.position = Vector3.Lerp(redBeam.transform.position, marble_to_delete.transform.position, (Time.time - 0) / t);
 
         audio.Stop();
         audio.clip = redBeamClip;
         audio.Play();
-        Instantiate(alien_vanish, marble.transform.position, marble.transform.rotation);
+        Instantiate(alien_vanish, marble_to_delete.transform.position, marble_to_delete.transform.rotation);
         // Spawned before the destroy, since the effect uses the marble's transform.
-        UnityEngine.Object.Destroy(marble);
+        UnityEngine.Object.Destroy(marble_to_delete);
 
         //! WaitforSeconds
         yield return new WaitForSeconds(0.2F);
 
         //! Restore back the position of the beam
-        newvanish.transform.position = (Vector3)vanisher1;
+        redBeam.transform.position = redBeamRest;
 
         //! Make the sourceBoard and sourceMarble back to NULL for next iterations
         clickedBoard = null;
         // Both are set again by the next alien selection. Until then a destination click finds no
         // source board. A selection made while the beam ran is kept.
-        if (GameInit.source_marble == (object)source_marble)
+        if (GameInit.source_marble == source_marble)
         {
             GameInit.source_marble = null;
             GameInit.source_board = null;
@@ -439,23 +431,23 @@ public class SaucerClick : MonoBehaviour
     /// empty. Returns true as soon as one jump is possible, so aliens_left is a full count only
     /// when false is returned.
     /// </summary>
-    public bool Moves_exhausted()
+    public bool Moves_left()
     {
         aliens_left = 0;
         for (int i = 2; i <= 10; i++)
         {
             for (int j = 2; j <= 10; j++)
             {
-                if (((int)GameInit.position_matrix.GetValue(i, j)) == 1)
+                if (GameInit.position_matrix[i, j] == 1)
                 {
                     aliens_left++;
-                    if (((((int)GameInit.position_matrix.GetValue(i - 1, j)) == 1) && ((((int)GameInit.position_matrix.GetValue(i - 2, j)) == 0))))
+                    if (GameInit.position_matrix[i - 1, j] == 1 && GameInit.position_matrix[i - 2, j] == 0)
                         return true;
-                    if (((((int)GameInit.position_matrix.GetValue(i, j - 1)) == 1) && ((((int)GameInit.position_matrix.GetValue(i, j - 2)) == 0))))
+                    if (GameInit.position_matrix[i, j - 1] == 1 && GameInit.position_matrix[i, j - 2] == 0)
                         return true;
-                    if (((((int)GameInit.position_matrix.GetValue(i, j + 1)) == 1) && ((((int)GameInit.position_matrix.GetValue(i, j + 2)) == 0))))
+                    if (GameInit.position_matrix[i, j + 1] == 1 && GameInit.position_matrix[i, j + 2] == 0)
                         return true;
-                    if (((((int)GameInit.position_matrix.GetValue(i + 1, j)) == 1) && ((((int)GameInit.position_matrix.GetValue(i + 2, j)) == 0))))
+                    if (GameInit.position_matrix[i + 1, j] == 1 && GameInit.position_matrix[i + 2, j] == 0)
                         return true;
                 }
             }
