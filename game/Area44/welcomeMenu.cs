@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 using Debug = UnityEngine.Debug;
@@ -43,7 +42,7 @@ public class welcomeMenu : MonoBehaviour
 
 	private bool show_settings_window;
 
-	private object currentImage;
+	private GameObject currentImage;
 
 	private int showNextPrev;
 
@@ -97,38 +96,35 @@ public class welcomeMenu : MonoBehaviour
 
 	public void  OnGUI()
 	{
-		welcomeMenu current = this;
 		GUI.skin = customSkin;
-		current.create_gameButtons();
+		create_gameButtons();
 	}
 
 	public void create_gameButtons()
 	{
-		Vector3 aliens;
-		welcomeMenu self = this;
+		Vector3 holderPos;
 		
 		// Each button is anchored under a 3D alien in the menu scene, so moving those objects
 		// moves the buttons.
-		aliens = self._get_screenPos( "alien_startHolder" );
-		Color current = GUI.backgroundColor;
+		holderPos = _get_screenPos( "alien_startHolder" );
 	    // GUI y grows downward while screen y grows upward, so it is flipped with Screen.height.
-	    if ( GUI.Button( new Rect( aliens.x - button_width / 2, Screen.height - aliens.y - button_height, 180, 40 ), "NEW GAME" ) )
-			self.load_myLevel();
+	    if ( GUI.Button( new Rect( holderPos.x - button_width / 2, Screen.height - holderPos.y - button_height, button_width, button_height ), "NEW GAME" ) )
+			load_myLevel();
 
-		aliens = self._get_screenPos( "alien_helpHolder" );
-		if ( GUI.Button( new Rect( aliens.x - button_width / 2, Screen.height - aliens.y - button_height, 180, 40 ), "HELP" ) )
+		holderPos = _get_screenPos( "alien_helpHolder" );
+		if ( GUI.Button( new Rect( holderPos.x - button_width / 2, Screen.height - holderPos.y - button_height, button_width, button_height ), "HELP" ) )
 		{
 			
 			// HELP turns on the first help image and switches the Credits button for the Next,
 			// Prev and Close buttons.
-			RuntimeServices.SetProperty( RuntimeServices.GetProperty( welcomeStart.saucerHelp, "guiTexture" ), "enabled", (bool) RuntimeServices.Coerce(true, typeof(bool)) );
+			welcomeStart.saucerHelp.guiTexture.enabled = true;
 			showNextPrev = 1;
 			indexValue = 0;
 			   
 		}
 
-		aliens = self._get_screenPos("alien_settingsHolder");
-		if ( GUI.Button( new Rect( aliens.x - button_width / 2, Screen.height - aliens.y - button_height, 180, 40 ), "SETTINGS" ) )
+		holderPos = _get_screenPos("alien_settingsHolder");
+		if ( GUI.Button( new Rect( holderPos.x - button_width / 2, Screen.height - holderPos.y - button_height, button_width, button_height ), "SETTINGS" ) )
 		{
 			MonoBehaviour.print( " In Settings menu \n" );
 			show_settings_window = true;
@@ -144,22 +140,20 @@ public class welcomeMenu : MonoBehaviour
 		// Credits is hidden while help is open so the two sets of buttons do not overlap.
 		if ( showNextPrev == 0 )
 		    {	
-				aliens = self._get_screenPos("alien_creditsHolder");
-				if ( GUI.Button( new Rect( aliens.x - 100 / 2, Screen.height - aliens.y - button_height, 100, 40 ), "CREDITS" ) )  
+				holderPos = _get_screenPos("alien_creditsHolder");
+				if ( GUI.Button( new Rect( holderPos.x - 100 / 2, Screen.height - holderPos.y - button_height, 100, button_height ), "CREDITS" ) )  
 					MonoBehaviour.print( " In Credits menu \n" );
 			}
 
 		if ( showNextPrev != 0 )
-			    self.displayHELP();
+			    displayHELP();
 		
 	}
 	
-	public Vector3 _get_screenPos(object alien_name)
+	public Vector3 _get_screenPos(string objectName)
 	{
-		Vector3 screenPos;
 		// A missing object name makes GameObject.Find return null and the position read throw.
-		screenPos = this.camera.WorldToScreenPoint( GameObject.Find( (string) RuntimeServices.Coerce(alien_name, typeof(string)) ).transform.position );
-		return screenPos;
+		return this.camera.WorldToScreenPoint( GameObject.Find( objectName ).transform.position );
 	}
 
 	public void load_myLevel() =>
@@ -167,57 +161,54 @@ public class welcomeMenu : MonoBehaviour
 
 	public void displayHELP()
 	{
-		 welcomeMenu current = this;
-		   object tempImage;
 		   GUI.skin = myGUISkin_Help;
 		   int imageArrayLength =  welcomeStart.imageArray.length;
 		   // The first help image's x position scales the help buttons' screen x, so moving that
 		   // image moves the buttons.
-		   object tempSaucerPos =  RuntimeServices.GetProperty(RuntimeServices.GetProperty((object) welcomeStart.imageArray[ 0 ], "transform"), "position");
-		   Vector3 aliens = current._get_screenPos( "help_buttons" );
-		   if ( GUI.Button( new Rect(  RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Subtraction", RuntimeServices.InvokeBinaryOperator("op_Multiply", aliens.x, RuntimeServices.GetProperty( tempSaucerPos, "x" ) ), 30 )), aliens.y, 90, 40 ), "Next >" ) )
+		   Vector3 firstImagePos = ((GameObject) welcomeStart.imageArray[ 0 ]).transform.position;
+		   Vector3 buttonsPos = _get_screenPos( "help_buttons" );
+		   if ( GUI.Button( new Rect(  buttonsPos.x * firstImagePos.x - 30, buttonsPos.y, 90, 40 ), "Next >" ) )
 		   {
 			   // Next only works from page 0 to the second last page, so it stops at the last
 			   // image.
 			   if ( indexValue < imageArrayLength - 1 && indexValue > -1 )
 			   {
 		
-				   tempImage = welcomeStart.imageArray[ indexValue ];
-				   RuntimeServices.SetProperty( RuntimeServices.GetProperty( tempImage, "guiTexture" ), "enabled", (bool) RuntimeServices.Coerce(false, typeof(bool)) );
-				   currentImage = welcomeStart.imageArray[ indexValue + 1 ];
-				   RuntimeServices.SetProperty( RuntimeServices.GetProperty( currentImage, "guiTexture" ), "enabled", (bool) RuntimeServices.Coerce(true, typeof(bool)) );
+				   ((GameObject) welcomeStart.imageArray[ indexValue ]).guiTexture.enabled = false;
+				   currentImage = (GameObject) welcomeStart.imageArray[ indexValue + 1 ];
+				   currentImage.guiTexture.enabled = true;
 				   indexValue = indexValue + 1;
 			   }
 		   }
 		   
-		   if ( GUI.Button( new Rect( RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Subtraction", RuntimeServices.InvokeBinaryOperator("op_Multiply", aliens.x, RuntimeServices.GetProperty( tempSaucerPos, "x" ) ), 30 )), aliens.y + 40, 90, 40 ), "< Prev" ) )
+		   if ( GUI.Button( new Rect( buttonsPos.x * firstImagePos.x - 30, buttonsPos.y + 40, 90, 40 ), "< Prev" ) )
 		   {
 			   // Prev only works past page 0; it uses currentImage, which Next has set by then.
 			   if ( indexValue > 0 )
 			   {
-				   Debug.Log( RuntimeServices.op_Addition( "indexValue ", indexValue ) );
-				   RuntimeServices.SetProperty( RuntimeServices.GetProperty( currentImage, "guiTexture" ), "enabled", (bool) RuntimeServices.Coerce(false, typeof(bool)) );
-				   currentImage = welcomeStart.imageArray[ indexValue - 1 ];
-				   RuntimeServices.SetProperty( RuntimeServices.GetProperty( currentImage, "guiTexture" ), "enabled", (bool) RuntimeServices.Coerce(true, typeof(bool)) );
+				   Debug.Log( "indexValue " + indexValue );
+				   currentImage.guiTexture.enabled = false;
+				   currentImage = (GameObject) welcomeStart.imageArray[ indexValue - 1 ];
+				   currentImage.guiTexture.enabled = true;
 				   indexValue = indexValue - 1;
 			   }
 		   }
-		   Color current2 = GUI.backgroundColor;
+		   Color previousColor = GUI.backgroundColor;
 		   // Only the Close button is red; the old colour is restored after it.
 		   GUI.backgroundColor = Color.red;
 		   
-		   if ( GUI.Button( new Rect( RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Subtraction", RuntimeServices.InvokeBinaryOperator("op_Multiply", aliens.x, RuntimeServices.GetProperty( tempSaucerPos, "x" ) ), 30 )), aliens.y + 80, 90, 40 ), "Close" ) )
+		   if ( GUI.Button( new Rect( buttonsPos.x * firstImagePos.x - 30, buttonsPos.y + 80, 90, 40 ), "Close" ) )
 		   {
 			   showNextPrev = 0;
 			   // Close hides every help image and puts Credits back, but indexValue keeps its
 			   // page, so reopening HELP resets it to 0.
-			   RuntimeServices.SetProperty( RuntimeServices.GetProperty( welcomeStart.saucerHelp, "guiTexture" ), "enabled", (bool) RuntimeServices.Coerce(false, typeof(bool)) );
-			   RuntimeServices.SetProperty( RuntimeServices.GetProperty( welcomeStart.selectionHelp, "guiTexture" ), "enabled", (bool) RuntimeServices.Coerce(false, typeof(bool)) );
-			   RuntimeServices.SetProperty( RuntimeServices.GetProperty( welcomeStart.startHelp, "guiTexture" ), "enabled", (bool) RuntimeServices.Coerce(false, typeof(bool)) );
-			   RuntimeServices.SetProperty( RuntimeServices.GetProperty( welcomeStart.movementHelp, "guiTexture" ), "enabled", (bool) RuntimeServices.Coerce(false, typeof(bool)) );
+			   welcomeStart.saucerHelp.guiTexture.enabled = false;
+			   welcomeStart.selectionHelp.guiTexture.enabled = false;
+			   welcomeStart.startHelp.guiTexture.enabled = false;
+			   welcomeStart.movementHelp.guiTexture.enabled = false;
 		   }
 		   
-		   GUI.backgroundColor = current2;
+		   GUI.backgroundColor = previousColor;
 	}
 
 	public void Main()

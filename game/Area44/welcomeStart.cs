@@ -9,10 +9,10 @@ public class welcomeStart : MonoBehaviour {
   /// </summary>
   public static UnityScript.Lang.Array imageArray = new UnityScript.Lang.Array();
 
-  public static object saucerHelp;
-  public static object selectionHelp;
-  public static object startHelp;
-  public static object movementHelp;
+  public static GameObject saucerHelp;
+  public static GameObject selectionHelp;
+  public static GameObject startHelp;
+  public static GameObject movementHelp;
   public static bool bgmusic;
 
   public void Start () {
@@ -23,10 +23,10 @@ public class welcomeStart : MonoBehaviour {
     selectionHelp = GameObject.Find("bitmap2");
     startHelp = GameObject.Find("bitmap3");
     movementHelp = GameObject.Find("bitmap4");
-		(saucerHelp as GameObject).guiTexture.enabled = false;
-		(selectionHelp as GameObject).guiTexture.enabled = false;
-    (startHelp as GameObject).guiTexture.enabled = false;
-    (movementHelp as GameObject).guiTexture.enabled = false;
+		saucerHelp.guiTexture.enabled = false;
+		selectionHelp.guiTexture.enabled = false;
+    startHelp.guiTexture.enabled = false;
+    movementHelp.guiTexture.enabled = false;
 
     Screen.lockCursor = false;
     bgmusic = true;
