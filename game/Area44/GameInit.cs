@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityScript.Lang;
-using Boo.Lang;
 
 [Serializable]
 public class GameInit : MonoBehaviour

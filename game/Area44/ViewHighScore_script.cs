@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 
@@ -22,14 +20,14 @@ public class ViewHighScore_script : MonoBehaviour
 
 	private Rect LBwindowRect;
 
-	private object medal;
+	private string medal;
 
 	public GUISkin myGUISkin_Big;
 
 	private bool show_leaderboard_window;
 
- 	private object oldTransform;
- 	private object oldScale;
+ 	private Vector3 oldPosition;
+ 	private Vector3 oldScale;
  	private object mytext;
  	
  	public string[] vals;
@@ -44,7 +42,7 @@ public class ViewHighScore_script : MonoBehaviour
 	{
 		isReady = false;
 		leaderboardArray = new UnityScript.Lang.Array();
-		LBwindowRect = new Rect((float) 50, (float) 50, (float) 550, (float) 400);
+		LBwindowRect = new Rect(50, 50, 550, 400);
 		show_leaderboard_window = true;
 	}
 
@@ -53,7 +51,7 @@ public class ViewHighScore_script : MonoBehaviour
 	/// </summary>
 	public void OnMouseEnter()
 	{
-		oldTransform = transform.position;
+		oldPosition = transform.position;
 		oldScale = transform.localScale;
 		renderer.material.color = Color.red;
 		transform.position = transform.position - new Vector3(0, 0, 5);
@@ -62,8 +60,8 @@ public class ViewHighScore_script : MonoBehaviour
 	public void  OnMouseExit()
 	{
 		renderer.material.color = Color.yellow;
-		transform.localScale = (Vector3) oldScale;
-		transform.position = (Vector3) oldTransform;
+		transform.localScale = oldScale;
+		transform.position = oldPosition;
 	}
 	
 	/// <summary>
@@ -123,15 +121,15 @@ public class ViewHighScore_script : MonoBehaviour
 		
 		// Each band runs down to the next, so every score gets a medal.
 		if ( scorey > 4300 )
-			medal = RuntimeServices.Coerce("ALMIGHTY", typeof(string));
+			medal = "ALMIGHTY";
 		else if ( scorey > 3800 )
-			medal = RuntimeServices.Coerce("PUNY GOD", typeof(string));
+			medal = "PUNY GOD";
 		else if ( scorey > 3000 )
-			medal = RuntimeServices.Coerce("PUNY HUMAN", typeof(string));
+			medal = "PUNY HUMAN";
 		else
-			medal = RuntimeServices.Coerce("HIRE BRAINS", typeof(string));
+			medal = "HIRE BRAINS";
 		
-		vals[2]= (string) RuntimeServices.Coerce(medal, typeof(string));
+		vals[2]= medal;
 		yield return drClient.Leaderboard.StartCoroutine(drClient.Leaderboard.PostScore(leaderboardId, scorey, vals));
 		// Entries are fetched again after posting so the window shows the new score.
 		yield return drClient.Leaderboard.StartCoroutine(drClient.Leaderboard.FetchEntries(leaderboardId, pageSize));
@@ -144,7 +142,7 @@ public class ViewHighScore_script : MonoBehaviour
 		images.Add("http://media.example/area44highscore.png");
 		ArrayList links = new ArrayList();
 		links.Add("http://apps.facebook.com/area_fortyfour/");
-		drClient.SocialPublishing.Publish("New High Score!", RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(drClient.User.localUser.platformName, " just earned a new high score of "), score), " points!"), "http://apps.facebook.com/area_fortyfour/", images, links, string.Empty);
+		drClient.SocialPublishing.Publish("New High Score!", drClient.User.localUser.platformName + " just earned a new high score of " + score + " points!", "http://apps.facebook.com/area_fortyfour/", images, links, string.Empty);
 	}
 
 	public void Main()

@@ -6,9 +6,9 @@ public class ViewMainMenu_script : MonoBehaviour
 {
 	private object myMainMenu;
 
-	private object oldTransform;
+	private Vector3 oldPosition;
 
-	private object oldScale;
+	private Vector3 oldScale;
 
 	public ViewMainMenu_script()
 	{
@@ -16,7 +16,7 @@ public class ViewMainMenu_script : MonoBehaviour
 
 	public void  OnMouseEnter()
 	{
-		oldTransform = transform.position;
+		oldPosition = transform.position;
 		oldScale = transform.localScale;
 		renderer.material.color = Color.red;
 		transform.position = transform.position - new Vector3(0, 0, 5);
@@ -24,8 +24,8 @@ public class ViewMainMenu_script : MonoBehaviour
 	
 	public void  OnMouseExit()
 	{
-		transform.position = (Vector3) oldTransform;
-		transform.localScale = (Vector3) oldScale;
+		transform.position = oldPosition;
+		transform.localScale = oldScale;
 		renderer.material.color = Color.yellow;
 	}
 	

@@ -6,9 +6,9 @@ public class ViewPlayAgain_script : MonoBehaviour
 {
 	private object myPlay;
 
-	private object oldTransform;
+	private Vector3 oldPosition;
 
-	private object oldScale;
+	private Vector3 oldScale;
 
 	public ViewPlayAgain_script()
 	{
@@ -16,7 +16,7 @@ public class ViewPlayAgain_script : MonoBehaviour
 
 	public void  OnMouseEnter()
 	{
-		oldTransform = transform.position;
+		oldPosition = transform.position;
 		oldScale = transform.localScale;
 		renderer.material.color = Color.red;
 		transform.position = transform.position - new Vector3(0, 0, 5);
@@ -25,8 +25,8 @@ public class ViewPlayAgain_script : MonoBehaviour
 	public void  OnMouseExit()
 	{
 		renderer.material.color = Color.yellow;
-		transform.localScale = (Vector3) oldScale;
-		transform.position = (Vector3) oldTransform;
+		transform.localScale = oldScale;
+		transform.position = oldPosition;
 	}
 	
 	/// <summary>

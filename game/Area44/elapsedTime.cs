@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -35,13 +34,13 @@ public class elapsedTime : MonoBehaviour
 		// While the timer runs it shows elapsed time; once stopped it shows the result and brings
 		// in the end-of-round buttons.
 		if ( timer_flag )
-			guiText.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Time: ", elapsed_time.ToString("f2")), " sec");
+			guiText.text = "Time: " + elapsed_time.ToString("f2") + " sec";
 		else
 		{
 			BestTime = elapsed_time;
 			Screen.showCursor = true;
 			Screen.lockCursor = false;
-			guiText.text = ( RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Best Time: ", elapsed_time.ToString("f2")), " seconds for: "), SaucerClick.aliens_left), "  Aliens") );
+			guiText.text = "Best Time: " + elapsed_time.ToString("f2") + " seconds for: " + SaucerClick.aliens_left + "  Aliens";
 			GameInit.release_mouse = true;
 			// This wait object is never yielded, so it causes no delay.
 			new WaitForSeconds(4);
