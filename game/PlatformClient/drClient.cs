@@ -86,17 +86,17 @@ public class drClient : MonoBehaviour
 		expiry = tokenExpiry;
 		consoleKey = consoleToggleKey;
 
-		Console = (drConsole)gameObject.AddComponent<drConsole>();
-		User = (drUsers)gameObject.AddComponent<drUsers>();
-		Leaderboard = (drLeaderboards)gameObject.AddComponent<drLeaderboards>();
-		SocialPublishing = (drSocialPublishing)gameObject.AddComponent<drSocialPublishing>();
-		DataStore = (drDataStore)gameObject.AddComponent<drDataStore>();
-		Achievement = (drAchievements)gameObject.AddComponent<drAchievements>();
-		Locker = (drLockers)gameObject.AddComponent<drLockers>();
-		Storefront = (drStorefront)gameObject.AddComponent<drStorefront>();
-		Wallet = (drWallets)gameObject.AddComponent<drWallets>();
-		Util = (drUtil)gameObject.AddComponent<drUtil>();
-		Token = (drToken)gameObject.AddComponent<drToken>();
+		Console = gameObject.AddComponent<drConsole>();
+		User = gameObject.AddComponent<drUsers>();
+		Leaderboard = gameObject.AddComponent<drLeaderboards>();
+		SocialPublishing = gameObject.AddComponent<drSocialPublishing>();
+		DataStore = gameObject.AddComponent<drDataStore>();
+		Achievement = gameObject.AddComponent<drAchievements>();
+		Locker = gameObject.AddComponent<drLockers>();
+		Storefront = gameObject.AddComponent<drStorefront>();
+		Wallet = gameObject.AddComponent<drWallets>();
+		Util = gameObject.AddComponent<drUtil>();
+		Token = gameObject.AddComponent<drToken>();
 	}
 	
 	// Use this for initialization

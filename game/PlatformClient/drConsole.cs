@@ -27,10 +27,10 @@ public partial class drConsole : MonoBehaviour
 		
 		if(drClient.guiSkin) GUI.skin = drClient.guiSkin;
 		// GUI.Window returns the dragged rectangle, so storing it keeps the new position.
-		windowRect = GUI.Window(9999, windowRect, Console, "Console");
+		windowRect = GUI.Window(9999, windowRect, ConsoleWindow, "Console");
 	}
 	
-	private void Console(int id)
+	private void ConsoleWindow(int id)
 	{
 		consoleScrollPosition = GUILayout.BeginScrollView(consoleScrollPosition);
 

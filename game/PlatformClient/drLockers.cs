@@ -34,12 +34,12 @@ public class drLockers : MonoBehaviour
 		string _token = drClient.Token.GetToken();
 		
 		// Create a signature and pass it on a server side check.
-		string _chain = drClient.secretKey + (int)drClient.versionId + _token + (int)itemId + (int)lockerId + (int)quantity;
+		string _chain = drClient.secretKey + drClient.versionId + _token + itemId + lockerId + quantity;
 		string _sig = drUtil.drSha1.Sha1(_chain);
 		
 		// Create a form object for sending the request data to the server
 		WWWForm form = new WWWForm();
-		form.AddField( "_versionId", (int)drClient.versionId );
+		form.AddField( "_versionId", drClient.versionId );
 		form.AddField( "_sig", _sig );
 		form.AddField( "_token", _token );
 		form.AddField( "itemId", itemId );
@@ -79,12 +79,12 @@ public class drLockers : MonoBehaviour
 		string _token = drClient.Token.GetToken();
 		
 		// Create a signature and pass it on a server side check.
-		string _chain = drClient.secretKey + (int)drClient.versionId + _token + (int)lockerId + (int)quantity + (int)slotId;
+		string _chain = drClient.secretKey + drClient.versionId + _token + lockerId + quantity + slotId;
 		string _sig = drUtil.drSha1.Sha1(_chain);
 		
 		// Create a form object for sending the request data to the server
 		WWWForm form = new WWWForm();
-		form.AddField( "_versionId", (int)drClient.versionId );
+		form.AddField( "_versionId", drClient.versionId );
 		form.AddField( "_sig", _sig );
 		form.AddField( "_token", _token );
 		form.AddField( "lockerId", lockerId );
@@ -121,31 +121,31 @@ public class drLockers : MonoBehaviour
 		string _token = drClient.Token.GetToken();
 		
 		// Create a signature and pass it on a server side check.
-		string _chain = drClient.secretKey + (int)drClient.versionId + _token + (int) lockerId;
+		string _chain = drClient.secretKey + drClient.versionId + _token + lockerId;
 		string _sig = drUtil.drSha1.Sha1(_chain);
 		
 		// Create a form object for sending the request data to the server
 		WWWForm form = new WWWForm();
-		form.AddField( "_versionId", (int)drClient.versionId );
+		form.AddField( "_versionId", drClient.versionId );
 		form.AddField( "_sig", _sig );
 		form.AddField( "_token", _token );
 		form.AddField( "lockerId", lockerId );
 		
 		// Build the request URL and send the request
-		string addItemURL = drUtil.BuildUrl( "locker/list/", "" );
-		WWW addItemRequest = new WWW( addItemURL, form );
+		string listURL = drUtil.BuildUrl( "locker/list/", "" );
+		WWW listRequest = new WWW( listURL, form );
 		// Wait until the download is done
-		yield return addItemRequest;
+		yield return listRequest;
 			
 		// When request is complete and no error has occur, process the request.
-		object result = drUtil.ProcessRequest(addItemRequest, "drLocker.List", typeof(ArrayList)) as ArrayList;
+		ArrayList result = drUtil.ProcessRequest(listRequest, "drLocker.List", typeof(ArrayList)) as ArrayList;
 		if(result != null)
 		{
 			// Replace the items of a listed locker, or create the locker and append it to the list.
-			drLocker locker = GetLocker((int)lockerId);
-			if(locker != null) locker.ReplaceItems((ArrayList)result);
-			else lockers.Add(new drLocker((int)lockerId, (ArrayList)result));
-			drClient.Log("Fetched contents of locker " + (int)lockerId);
+			drLocker locker = GetLocker(lockerId);
+			if(locker != null) locker.ReplaceItems(result);
+			else lockers.Add(new drLocker(lockerId, result));
+			drClient.Log("Fetched contents of locker " + lockerId);
 		}
 	}
 	
@@ -181,14 +181,14 @@ public class drLockers : MonoBehaviour
 		// Create a signature and pass it on a server side check.
 		string _chain = "";
 		if(toUserId.HasValue)
-			_chain = drClient.secretKey + (int)drClient.versionId + _token + (int)lockerId + (int)quantity + (int)slotId + (int)toLockerId + toUserId;
+			_chain = drClient.secretKey + drClient.versionId + _token + lockerId + quantity + slotId + toLockerId + toUserId;
 		else
-			_chain = drClient.secretKey + (int)drClient.versionId + _token + (int)lockerId + (int)quantity + (int)slotId + (int)toLockerId;
+			_chain = drClient.secretKey + drClient.versionId + _token + lockerId + quantity + slotId + toLockerId;
 		string _sig = drUtil.drSha1.Sha1(_chain);
 		
 		// Create a form object for sending the request data to the server
 		WWWForm form = new WWWForm();
-		form.AddField( "_versionId", (int)drClient.versionId );
+		form.AddField( "_versionId", drClient.versionId );
 		form.AddField( "_sig", _sig );
 		form.AddField( "_token", _token );
 		form.AddField( "lockerId", lockerId );

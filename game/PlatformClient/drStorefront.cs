@@ -42,12 +42,12 @@ public class drStorefront : MonoBehaviour
 		drStorefront.successfulTransaction = false;
 		
 		// Create a signature and pass it on a server side check.
-		string _chain = drClient.secretKey + (int)drClient.versionId + _token + (int)itemId + (int)lockerId + (int)quantity + (int)storeId + (int)walletId;
+		string _chain = drClient.secretKey + drClient.versionId + _token + itemId + lockerId + quantity + storeId + walletId;
 		string _sig = drUtil.drSha1.Sha1(_chain);
 		
 		// Create a form object for sending the request data to the server
 		WWWForm form = new WWWForm();
-		form.AddField( "_versionId", (int)drClient.versionId );
+		form.AddField( "_versionId", drClient.versionId );
 		form.AddField( "_sig", _sig );
 		form.AddField( "_token", _token );
 		form.AddField( "itemId", itemId );
@@ -91,30 +91,30 @@ public class drStorefront : MonoBehaviour
 		string _token = drClient.Token.GetToken();
 		
 		// Create a signature and pass it on a server side check.
-		string _chain = drClient.secretKey + (int)drClient.versionId + _token + (int) storeId;
+		string _chain = drClient.secretKey + drClient.versionId + _token + storeId;
 		string _sig = drUtil.drSha1.Sha1(_chain);
 		
 		// Create a form object for sending the request data to the server
 		WWWForm form = new WWWForm();
-		form.AddField( "_versionId", (int)drClient.versionId );
+		form.AddField( "_versionId", drClient.versionId );
 		form.AddField( "_sig", _sig );
 		form.AddField( "_token", _token );
 		form.AddField( "storeId", storeId );
 		
 		// Build the request URL and send the request
-		string listURL = drUtil.BuildUrl( "storefront/list/", "" );;
+		string listURL = drUtil.BuildUrl( "storefront/list/", "" );
 		WWW listRequest = new WWW( listURL, form );
 		// Wait until the download is done
 		yield return listRequest;
 		
 		// When request is complete and no error has occur, process the request.
-		object result = drUtil.ProcessRequest(listRequest, "drStorefront.List", typeof(ArrayList)) as ArrayList;
+		ArrayList result = drUtil.ProcessRequest(listRequest, "drStorefront.List", typeof(ArrayList)) as ArrayList;
 		if(result != null)
 		{
 			// Create the store from the result and append it to the list of stores.
-			drStore store = new drStore((int)storeId, (ArrayList)result);
+			drStore store = new drStore(storeId, result);
 			stores.Add(store);
-			drClient.Log("Fetched contents of store " + (int)storeId);
+			drClient.Log("Fetched contents of store " + storeId);
 		}
 	}
 	
