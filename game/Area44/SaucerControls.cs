@@ -26,7 +26,7 @@ public class SaucerControls : MonoBehaviour
 			transform.Translate( new Vector3(1, 0, 0) * moveX, Space.World );
 			transform.Translate( new Vector3(0, 0, 1) * moveY, Space.World );
 
-//move saucer inside anywhere inside the aliven cage
+//move saucer inside anywhere inside the alien cage
 			if ( transform.position.x >= 75 )
 			{
 				 Vector3 position = transform.position;
