@@ -18,7 +18,7 @@ public class welcomeStart : MonoBehaviour {
   public void Start () {
     Debug.Log("Enter start");
 
-    // Find returns null when no active object has that name, and the casts below would then throw.
+    // Find returns null when no active object has that name, and the lines below would then throw.
     saucerHelp = GameObject.Find("bitmap1");
     selectionHelp = GameObject.Find("bitmap2");
     startHelp = GameObject.Find("bitmap3");
